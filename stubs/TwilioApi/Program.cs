@@ -20,7 +20,7 @@ File.WriteAllText(args[1], certificate.ExportCertificatePem());
 while (true)
 {
     var client = listener.AcceptTcpClient();
-    Task.Run(() => Serve(client, certificate));
+    _ = Task.Run(() => Serve(client, certificate));
 }
 
 static void Serve(TcpClient client, X509Certificate2 certificate)
