@@ -42,7 +42,7 @@ namespace TwilioWhatsAppApi
                 Console.WriteLine("Enter WhatsApp Number:");
                 Console.ForegroundColor = ConsoleColor.Cyan;
 
-                numOrExit = Console.ReadLine();
+                numOrExit = Console.ReadLine() ?? "exit";
 
 
                 // Case-insensitive, so "EXIT" or "Exit" also ends the loop and the message prompt
@@ -52,7 +52,7 @@ namespace TwilioWhatsAppApi
                     Console.ForegroundColor = ConsoleColor.Green;
                     Console.WriteLine("\n\rEnter your message:");
                     Console.ForegroundColor = ConsoleColor.Cyan;
-                    messageOrExit = Console.ReadLine();
+                    messageOrExit = Console.ReadLine() ?? "exit";
 
                     if(!messageOrExit.ToLower().Equals("exit"))
                     {
