@@ -62,7 +62,7 @@ namespace TwilioWhatsAppApi
                         var message = MessageResource.Create(
                             from: new PhoneNumber("whatsapp:+14155238886"),
                             body: messageOrExit,
-                            to: new PhoneNumber($"{numOrExit}")
+                            to: new PhoneNumber(numOrExit)
                         );
 
                         Console.WriteLine(message.Sid);
